@@ -44,7 +44,7 @@ namespace AccountsPayable.Tests
             return client.ProgramLogin(new object[] { user, "clave" }, out dataOut, out error);
         }
 
-        private void LogIn(String user)
+        private void LogInAs(String user)
         {
             object dataOut;
             String error;
@@ -213,7 +213,7 @@ namespace AccountsPayable.Tests
         [Fact]
         public void ReconnectLogsInAgainWithTheKeptInputWhereTheMethodSaysSo()
         {
-            LogIn("ana");
+            LogInAs("ana");
             int errorCount, recsOut;
             object parameters = "", ownerData = "";
             client.AS_ApplyUpdates("reconnect", new object[] { "P1", 3 }, 0, out errorCount, ref ownerData);
@@ -239,7 +239,7 @@ namespace AccountsPayable.Tests
         [Fact]
         public void AFailedLoginStillReplacesTheKeptInput()
         {
-            LogIn("ana");
+            LogInAs("ana");
             object dataOut;
             String error;
             Assert.Equal(1, Login("", out dataOut, out error));
@@ -252,7 +252,7 @@ namespace AccountsPayable.Tests
         [Fact]
         public void LoginOnALostConnectionAnswersZeroWithTheErrorText()
         {
-            LogIn("ana");
+            LogInAs("ana");
             server.Abort();
 
             object dataOut;
