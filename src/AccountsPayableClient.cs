@@ -19,7 +19,7 @@ namespace AccountsPayable
         #region "Variables Globales"
         /// <summary>
         /// Replaced on every Set_Appserver call, so a reconnect swaps the channel in place. The
-        /// previous channel is not closed here.
+        /// previous channel is aborted once the new one is built.
         /// </summary>
         private ServiceReference.IAccountsPayableService com;
         /// <summary>
@@ -42,12 +42,13 @@ namespace AccountsPayable
         /// <summary>
         /// Rebuilds the channel from the stored endpoint values and logs in again with the stored
         /// input. It only works after one successful Set_Appserver and ProgramLogin. A return of 1
-        /// from the login is treated as failure and raised with the server's error text.
+        /// from the login, or a login that cannot reach the server (data out 0), is treated as
+        /// failure and raised with the error text.
         /// </summary>
         private void InicializaServer()
         {
             Set_Appserver(g_valueA, g_valueB);
-            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
+            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1 || g_data_out is Int32)
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
 
@@ -64,6 +65,8 @@ namespace AccountsPayable
             g_valueB = valueB;
             KactusDiscovery.ServiceWrapper<ServiceReference.IAccountsPayableService> com_provider;
             com_provider = new KactusDiscovery.ServiceWrapper<ServiceReference.IAccountsPayableService>(valueA, valueB);
+            if (this.com != null)
+                ((System.ServiceModel.IClientChannel)this.com).Abort();
             this.com = com_provider.Channel;
         }
 
@@ -309,8 +312,8 @@ namespace AccountsPayable
         /// <summary>
         /// The input is stored before the cast and before the call, so even a failed login replaces
         /// the data used for later reconnects. Lost connections and timeouts return 0 with the
-        /// error text instead of throwing; InicializaServer treats only 1 as failure, so a
-        /// reconnect login that cannot reach the server does not throw there.
+        /// error text instead of throwing; InicializaServer raises both 1 and a login that cannot
+        /// reach the server as failure.
         /// </summary>
         public Int32 ProgramLogin(object p_data_in, out Object p_data_out, out String p_txtError)
         {
@@ -571,8 +574,7 @@ namespace AccountsPayable
         #region "Implementación controlada de Metodo IDispose, Para Liberar Objeto de memoria"
         /// <summary>
         /// A faulted WCF channel throws if closed, so it is aborted instead. Other states close
-        /// normally. Only the current channel is released, not those replaced by earlier
-        /// reconnects.
+        /// normally. Channels replaced by earlier reconnects were already aborted by Set_Appserver.
         /// </summary>
         public void Dispose()
         {

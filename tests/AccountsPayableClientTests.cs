@@ -5,6 +5,7 @@ namespace AccountsPayable.Tests
     using System.Linq;
     using System.Net;
     using System.Net.Sockets;
+    using System.Reflection;
     using System.Runtime.InteropServices;
     using System.ServiceModel;
     using StandInServer;
@@ -217,6 +218,7 @@ namespace AccountsPayable.Tests
             int errorCount, recsOut;
             object parameters = "", ownerData = "";
             client.AS_ApplyUpdates("reconnect", new object[] { "P1", 3 }, 0, out errorCount, ref ownerData);
+            IClientChannel replaced = (IClientChannel)typeof(AccountsPayableClient).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
 
             RestartServer();
             object dataOut;
@@ -224,6 +226,7 @@ namespace AccountsPayable.Tests
             Assert.Equal(0, client.EjecutarSQL(new object[] { "SELECT 1", 2 }, out dataOut, out error));
             Assert.Equal(new object[] { "SELECT 1", 2 }, dataOut);
             Assert.Equal(2, Printed("ProgramLogin({ana, clave})"));
+            Assert.Equal(CommunicationState.Closed, replaced.State);
 
             RestartServer();
             Assert.Equal(new object[] { "P1", 3 }, client.AS_GetRecords("reconnect", -1, out recsOut, 0, "", ref parameters, ref ownerData));
@@ -237,7 +240,7 @@ namespace AccountsPayable.Tests
         }
 
         [Fact]
-        public void AFailedLoginStillReplacesTheKeptInput()
+        public void AReconnectLoginThatFailsRaisesACOMException()
         {
             LogInAs("ana");
             object dataOut;
@@ -247,6 +250,13 @@ namespace AccountsPayable.Tests
 
             RestartServer();
             Assert.Equal(error, Assert.Throws<COMException>(() => EjecutarSQL(new object[] { "SELECT 1" })).Message);
+
+            server.Abort();
+            TcpListener dropsEachConnection = new TcpListener(IPAddress.Loopback, port);
+            dropsEachConnection.Start();
+            dropsEachConnection.AcceptTcpClientAsync().ContinueWith(accepted => accepted.Result.Close());
+            Assert.Throws<COMException>(() => EjecutarSQL(new object[] { "SELECT 1" }));
+            dropsEachConnection.Stop();
         }
 
         [Fact]
