@@ -476,8 +476,7 @@ namespace AccountsPayable
             try
             {
                 object[] arrInput = (object[])pDataIN;
-                int intRetorno = com.GenerarRMT(arrInput);
-                return intRetorno;
+                return com.GenerarRMT(arrInput);
             }
             catch (System.ServiceModel.FaultException exc1)
             {
