@@ -570,7 +570,7 @@ namespace AccountsPayable
 
         #endregion
 
-        #region "Implementación controlada de Metodo IDispose, Para Liberar Objeto de memoria"
+        #region "Implementación controlada de Metodo IDisposable, Para Liberar Objeto de memoria"
         /// <summary>
         /// A faulted WCF channel throws if closed, so it is aborted instead. Other states close
         /// normally. Channels replaced by earlier reconnects were already aborted by Set_Appserver.
